@@ -12,6 +12,16 @@ class Program
 		script.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(script, null);
 	}
 
+	// One frame: Update, then OnGUI once for the input event (clicking that label) and once more to repaint, as in the engine.
+	public static void Frame(object script, string click)
+	{
+		Send(script, "Update");
+		GUILayout.clicked = click;
+		Send(script, "OnGUI");
+		GUILayout.clicked = null;
+		Send(script, "OnGUI");
+	}
+
 	static string Format(Vector3 v) { return "(" + v.x + ", " + v.y + ", " + v.z + ")"; }
 
 	static void Main()
@@ -21,12 +31,7 @@ class Program
 		string line = null;
 		do
 		{
-			Send(script, "Update");
-			// As in the engine, OnGUI runs once for the input event and once more to repaint.
-			GUILayout.clicked = line;
-			Send(script, "OnGUI");
-			GUILayout.clicked = null;
-			Send(script, "OnGUI");
+			Frame(script, line);
 			foreach (string label in GUILayout.drawn)
 				Console.WriteLine("[" + label + "]");
 		}

@@ -20,10 +20,7 @@ public class testObjTests
 	{
 		GameObject.scene.Clear();
 		testObj script = new GameObject().AddComponent<testObj>();
-		GUILayout.clicked = "Generate Model";
-		Program.Send(script, "OnGUI");
-		GUILayout.clicked = null;
-		Program.Send(script, "OnGUI");
+		Program.Frame(script, "Generate Model");
 		Assert.Empty(GUILayout.drawn);
 
 		GameObject[] parts = GameObject.scene.Where(o => o.GetComponent<MeshFilter>() != null).ToArray();
