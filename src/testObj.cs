@@ -83,6 +83,9 @@ class testObj : MonoBehaviour {
 				// The matrix is copied once per part and read as sixteen doubles in row order
 				// m11..m44.
 				matr matrix = (matr) System.Runtime.InteropServices.Marshal.PtrToStructure(pmatr, typeof(matr));
+				// Normals take the matrix without its translation (row four), so they turn with the part.
+				matr rotation = matrix;
+				rotation.m41 = rotation.m42 = rotation.m43 = 0;
 				
 				int j = 0;
 				int k=0;
@@ -103,11 +106,10 @@ class testObj : MonoBehaviour {
 					// so a vertex at (1,0,0) with m11=1 and m41=5 lands at x=6.
 					vertices[k] = PointToMatrix(vertices[k], matrix);
 					
-					// Normals go through no matrix, so they stay in the part's local space while
-					// the vertices are moved.
 					ptrFF = new System.IntPtr(pnormals.ToInt64() + cvsize*j);
 					vert= (vec3d)System.Runtime.InteropServices.Marshal.PtrToStructure(ptrFF, typeof(vec3d));
 					normals[k] = new Vector3((float)vert.x, (float)vert.y, (float)vert.z);
+					normals[k] = PointToMatrix(normals[k], rotation);
 					
 					ptrUV = new System.IntPtr(phuv.ToInt64() + chsize*j);
 					thisUV= (vec2d)System.Runtime.InteropServices.Marshal.PtrToStructure(ptrUV, typeof(vec2d));

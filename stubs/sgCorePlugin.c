@@ -32,8 +32,9 @@ static void triangle(Part *o, const double *a, const double *b, const double *c)
 
 static void corner(double *r, const double *outline, int i, double z) { r[0] = outline[2 * i]; r[1] = outline[2 * i + 1]; r[2] = z; }
 
-/* A part: a counter-clockwise outline in the XY plane extruded to depth along Z, placed at (x, y, z) by its matrix. */
-static void extrude(int material, int points, const double *outline, double depth, double x, double y, double z)
+/* A part: a counter-clockwise outline in the XY plane extruded to depth along Z, placed at (x, y, z) by its matrix,
+   which first turns it a quarter about Y (local Z to X) when side is set. */
+static void extrude(int material, int points, const double *outline, double depth, int side, double x, double y, double z)
 {
 	Part *o = calloc(1, sizeof *o);
 	double a[3], b[3], c[3], d[3];
@@ -44,6 +45,7 @@ static void extrude(int material, int points, const double *outline, double dept
 	o->normals = malloc(o->count * 9 * sizeof(double));
 	o->uvs = malloc(o->count * 6 * sizeof(double));
 	o->matrix[0] = o->matrix[5] = o->matrix[10] = o->matrix[15] = 1;
+	if (side) { o->matrix[0] = o->matrix[10] = 0; o->matrix[2] = -1; o->matrix[8] = 1; }
 	o->matrix[12] = x; o->matrix[13] = y; o->matrix[14] = z;
 	for (i = 0; i < points; i++)
 	{
@@ -81,9 +83,9 @@ void sgInit(void) { sgFree(); }
 void sgCreateHouseModel(void)
 {
 	const double walls[] = { 0, 0, 4, 0, 4, 3, 0, 3 }, roof[] = { 0, 0, 4, 0, 2, 2 }, door[] = { 0, 0, 1, 0, 1, 2, 0, 2 };
-	extrude(0, 4, walls, 5, 0, 0, 0);
-	extrude(1, 3, roof, 5, 0, 3, 0);
-	extrude(2, 4, door, 0.1, 1.5, 0, 5);
+	extrude(0, 4, walls, 5, 0, 0, 0, 0);
+	extrude(1, 3, roof, 5, 0, 0, 3, 0);
+	extrude(2, 4, door, 0.1, 1, 4, 0, 3);
 }
 
 Part *sgGetHeadObject(void) { return head; }

@@ -32,7 +32,10 @@ public class testObjTests
 		Bounds walls = meshes[0].bounds, roof = meshes[1].bounds, door = meshes[2].bounds;
 		Assert.Equal((0f, 0f, 0f, 4f, 3f, 5f), (walls.min.x, walls.min.y, walls.min.z, walls.max.x, walls.max.y, walls.max.z));
 		Assert.Equal((0f, 3f, 0f, 4f, 5f, 5f), (roof.min.x, roof.min.y, roof.min.z, roof.max.x, roof.max.y, roof.max.z));
-		Assert.Equal((1.5f, 0f, 5f, 2.5f, 2f, 5.1f), (door.min.x, door.min.y, door.min.z, door.max.x, door.max.y, door.max.z));
+		Assert.Equal((4f, 0f, 2f, 4.1f, 2f, 3f), (door.min.x, door.min.y, door.min.z, door.max.x, door.max.y, door.max.z));
+		// The door is turned onto the side wall, so its outer face (triangle 8) faces +X, not its local +Z.
+		Vector3 n = meshes[2].normals[24];
+		Assert.Equal((1f, 0f, 0f), (n.x, n.y, n.z));
 		Assert.Equal((4f, 5f), (meshes[0].uv.Max(v => v.x), meshes[0].uv.Max(v => v.y)));
 	}
 }
