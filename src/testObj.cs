@@ -90,7 +90,7 @@ class testObj : MonoBehaviour {
 				int j = 0;
 				int k=0;
 				System.IntPtr vertP;
-				System.IntPtr ptrFF;
+				System.IntPtr normalP;
 				System.IntPtr ptrUV;
 				vec3d vert;
 				vec2d thisUV;
@@ -106,8 +106,8 @@ class testObj : MonoBehaviour {
 					// so a vertex at (1,0,0) with m11=1 and m41=5 lands at x=6.
 					vertices[k] = PointToMatrix(vertices[k], matrix);
 					
-					ptrFF = new System.IntPtr(pnormals.ToInt64() + cvsize*j);
-					vert= (vec3d)System.Runtime.InteropServices.Marshal.PtrToStructure(ptrFF, typeof(vec3d));
+					normalP = new System.IntPtr(pnormals.ToInt64() + cvsize*j);
+					vert= (vec3d)System.Runtime.InteropServices.Marshal.PtrToStructure(normalP, typeof(vec3d));
 					normals[k] = new Vector3((float)vert.x, (float)vert.y, (float)vert.z);
 					normals[k] = PointToMatrix(normals[k], rotation);
 					
